@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+using System.Data.SQLite;
+
+using OrnamentWord.tool;
+
+namespace OrnamentWord {
+	/// <summary>
+	/// diagClass.xaml の相互作用ロジック
+	/// </summary>
+	public partial class diagClass:Window {
+		public static readonly DependencyProperty WindowSettingsProperty = DependencyProperty.Register("WindowSettings", typeof( IWindowSettings ), typeof( diagClass ), new UIPropertyMetadata( null ) );
+
+		private db.Table_class _target;
+		public db.Table_class _target_org;
+		public MainWindow _parent_win;
+
+
+		public diagClass() {
+			InitializeComponent();
+		}
+
+
+		//
+		// ウインドウを開く前の初期化
+		//
+		private void Window_Loaded( object sender, RoutedEventArgs e ) {
+			// Edits go to a copy, so Cancel leaves the original untouched and the update can still
+			// remove the original from the list. _target_org must be set before the window loads.
+			_target = _target_org.copy();
+			textBox_name.Text = _target.name;
+			textBox_note.Text = _target.note;
+		}
+
+
+		//
+		// 決定ボタン押下
+		//
+		private void button_ok_Click( object sender, RoutedEventArgs e ) {
+			if ( textBox_name.Text.Equals( "" ) ) {
+				MessageBox.Show( "名称を入力してください。" );
+				return;
+			}
+			_target.name = textBox_name.Text;
+			_target.note = textBox_note.Text;
+
+			// A negative _id marks an entry not yet stored; the id returned by insert replaces it.
+			if (_target._id < 0) {
+				long id = db.handle.insert(_target._table_name, _target.make_insert_sql());
+				_target._id = id;
+				_parent_win._classCollection.Add(_target);
+			} else {
+				db.handle.exec_sql( _target.make_update_sql() );
+				// The list holds the original instance, so it is swapped for the edited copy
+				// rather than changed in place.
+				_parent_win._classCollection.Remove(_target_org);
+				_parent_win._classCollection.Add(_target);
+			}
+
+			Close();
+		}
+
+
+		//
+		// キャンセルボタン押下
+		//
+		private void button_cancel_Click( object sender, RoutedEventArgs e ) {
+			Close();
+		}
+
+
+		//
+		// ウインドウの表示位置設定に必要
+		//
+		public IWindowSettings WindowSettings {
+			get => (IWindowSettings)GetValue( WindowSettingsProperty );
+			set => SetValue( WindowSettingsProperty, value );
+		}
+		protected override void OnSourceInitialized( EventArgs e ) {
+			base.OnSourceInitialized( e );
+			if ( WindowSettings == null ) {
+				WindowSettings = new WindowSettings( this );
+			}
+
+			WindowSettings.Reload();
+
+			if ( WindowSettings.Placement.HasValue ) {
+				WINDOWPLACEMENT wp = WindowSettings.Placement.Value;
+				// SetWindowPlacement needs length set to the struct size. A window saved minimised
+				// reopens in the normal state.
+				wp.length = System.Runtime.InteropServices.Marshal.SizeOf( typeof( WINDOWPLACEMENT ) );
+				wp.flags = 0;
+				wp.showCmd = ( wp.showCmd == SW.SHOWMINIMIZED ? SW.SHOWNORMAL : wp.showCmd );
+				IntPtr hwnd = new System.Windows.Interop.WindowInteropHelper( this ).Handle;
+				NativeMethods.SetWindowPlacement( hwnd, ref wp );
+			}
+		}
+
+		protected override void OnClosing( CancelEventArgs e ) {
+			base.OnClosing( e );
+			// Placement is saved only when no handler cancelled the close.
+			if ( !e.Cancel ) {
+				WINDOWPLACEMENT wp;
+				IntPtr hwnd = new System.Windows.Interop.WindowInteropHelper( this ).Handle;
+				NativeMethods.GetWindowPlacement( hwnd, out wp );
+				WindowSettings.Placement = wp;
+				WindowSettings.Save();
+			}
+		}
+
+	}
+}
