@@ -16,7 +16,7 @@ namespace OrnamentWord.db
         /// <summary>
         /// dbファイル <para></para>
         /// constants._DB_fileと共有</summary>
-        public static string db_file = constants._DB_file;
+        public static string db_file { get { return constants._DB_file; } }
 
         /// <summary>
         /// SQL実行用メソッド
