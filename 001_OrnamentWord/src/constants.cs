@@ -33,6 +33,7 @@ namespace OrnamentWord
             // レジストリが存在しなかったら、デフォルト値が設定される
             _DB_folder   = key.GetValue("_DB_folder",   _DB_folder_default).ToString();
             _DB_filename = key.GetValue("_DB_filename", _DB_filename_default).ToString();
+            key.Close();
         }
 
         // グローバル変数の値をレジストリに保存する
@@ -43,6 +44,7 @@ namespace OrnamentWord
 
             key.SetValue("_DB_folder",   _DB_folder);
             key.SetValue("_DB_filename", _DB_filename);
+            key.Close();
         }
     }
 }

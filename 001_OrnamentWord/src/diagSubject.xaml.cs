@@ -79,7 +79,12 @@ namespace OrnamentWord
             
             _target.note       = textBox_note.Text;
             
-            // The class comes from the current combo selection.
+            // The class comes from the current combo selection; one must be selected.
+            if (_target_class == null)
+            {
+                MessageBox.Show("分類を選択してください。");
+                return;
+            }
             _target.class_id     = _target_class._id;
             
             // A negative _id means a new record; the id from insert is stored before it joins the

@@ -137,6 +137,13 @@ namespace OrnamentWord
                     deleteSubject(subject);
                 }
             }
+            //一覧に表示されていないsubjectも削除する。
+            var subjects = new ObservableCollection<Table_subject>();
+            handle.get_Table_subject_List(_target_class._id, subjects);
+            foreach (Table_subject subject in subjects)
+            {
+                deleteSubject(subject);
+            }
 
 
             //削除処理
@@ -157,6 +164,13 @@ namespace OrnamentWord
                     handle.exec_sql(property.make_delete_sql());
                     _propertyCollection.Remove(property);
                 }
+            }
+            //一覧に表示されていないpropertyも削除する。
+            var properties = new ObservableCollection<Table_property>();
+            handle.get_Table_property_List(target._id, properties);
+            foreach (Table_property property in properties)
+            {
+                handle.exec_sql(property.make_delete_sql());
             }
             //削除処理
             handle.exec_sql(target.make_delete_sql());

@@ -29,6 +29,7 @@ namespace OrnamentWord {
             Microsoft.Win32.RegistryKey hkcu = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(_RegistryKey);
             _DB_folder = hkcu.GetValue("_DB_folder", _DB_folder_default).ToString();
             _DB_filename = hkcu.GetValue("_DB_filename", _DB_filename_default).ToString();
+            hkcu.Close();
         }
         /// <summary>
         /// Saves the folder and file name; both must be set first, since SetValue rejects a null
@@ -38,6 +39,7 @@ namespace OrnamentWord {
             Microsoft.Win32.RegistryKey hkcu = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(_RegistryKey);
             hkcu.SetValue("_DB_folder", _DB_folder);
             hkcu.SetValue("_DB_filename", _DB_filename);
+            hkcu.Close();
         }
     }
 }

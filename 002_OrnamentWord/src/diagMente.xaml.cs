@@ -61,8 +61,13 @@ namespace OrnamentWord {
 			// For example, folder C:\Data and name sqlite.db give C:\Data\sqlite.db.
 			String _file = textBox_folder.Text + "\\" + textBox_dbname.Text;
 			// The current database is copied, not moved. File.Copy without overwrite throws if the
-			// target already exists, and then the settings below are left unchanged.
-			File.Copy( constants._DB_folder + "\\" + constants._DB_filename, _file );
+			// target already exists; the error is shown and the settings below are left unchanged.
+			try {
+				File.Copy( constants._DB_folder + "\\" + constants._DB_filename, _file );
+			} catch ( Exception ex ) when ( ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException ) {
+				MessageBox.Show( "copy to [" + _file + "] \n" + ex.Message, "エラー" );
+				return;
+			}
 
 			// The new location becomes current and is written to the registry only after the copy
 			// succeeded.

@@ -78,7 +78,11 @@ namespace OrnamentWord {
 			}
 			_target.name = textBox_name.Text;
 			_target.note = textBox_note.Text;
-			// Assumes a class is selected; with none, _target_class is null here.
+			// A class must be selected in the combo box.
+			if ( _target_class == null ) {
+				MessageBox.Show( "分類を選択してください。" );
+				return;
+			}
 			_target.class_id = _target_class._id;
 
 			// A negative _id marks an entry not yet stored; the id returned by insert replaces it.

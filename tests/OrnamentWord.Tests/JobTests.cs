@@ -88,27 +88,23 @@ namespace OrnamentWord.Tests
         }
 
         [Fact]
-        public void Delete_category_deletes_its_shown_subjects_and_properties_then_itself()
+        public void Delete_category_deletes_its_subjects_and_properties_then_itself_shown_or_not()
         {
             var a = db.AddClass("本");
             var b = db.AddClass("音楽");
+            var c = db.AddClass("絵");
             db.AddProperty(db.AddSubject(a, "小説"), "著者", "漱石");
             db.AddSubject(a, "詩");
             db.AddProperty(db.AddSubject(b, "盤"), "曲", "1");
+            db.AddProperty(db.AddSubject(c, "油彩"), "画家", "清輝");
             db.OpenClass(a);
 
-            // button_class_delete_Click
-            foreach (Table_subject subject in db._subjectCollection.ToList())
-            {
-                if (subject.class_id == a._id)
-                {
-                    db.DeleteSubject(subject);
-                }
-            }
-            handle.exec_sql(a.make_delete_sql());
+            db.DeleteClass(a);
+            db.DeleteClass(c);
 
             Assert.Equal(new[] { "音楽" }, Classes());
             Assert.Empty(Subjects(a._id));
+            Assert.Empty(Subjects(c._id));
             Assert.Equal(new[] { "盤" }, Subjects(b._id));
             Assert.Equal(1L, db.Scalar("select count(*) from t_property"));
         }

@@ -80,6 +80,26 @@ namespace OrnamentWord.Tests
             handle.get_Table_property_List(s._id, _propertyCollection);
         }
 
+        // MainWindow.button_class_delete_Click
+        public void DeleteClass(Table_class target)
+        {
+            foreach (Table_subject subject in _subjectCollection.ToList())
+            {
+                if (subject.class_id == target._id)
+                {
+                    DeleteSubject(subject);
+                }
+            }
+            var subjects = new ObservableCollection<Table_subject>();
+            handle.get_Table_subject_List(target._id, subjects);
+            foreach (Table_subject subject in subjects)
+            {
+                DeleteSubject(subject);
+            }
+            handle.exec_sql(target.make_delete_sql());
+            _classCollection.Remove(target);
+        }
+
         // MainWindow.deleteSubject
         public void DeleteSubject(Table_subject target)
         {
@@ -90,6 +110,12 @@ namespace OrnamentWord.Tests
                     handle.exec_sql(property.make_delete_sql());
                     _propertyCollection.Remove(property);
                 }
+            }
+            var properties = new ObservableCollection<Table_property>();
+            handle.get_Table_property_List(target._id, properties);
+            foreach (Table_property property in properties)
+            {
+                handle.exec_sql(property.make_delete_sql());
             }
             handle.exec_sql(target.make_delete_sql());
             _subjectCollection.Remove(target);
