@@ -190,7 +190,7 @@ namespace OrnamentWord
             }
 
             _target_subject = (Table_subject)this.listView_subject.SelectedItem;
-            set_listview_data2();
+            set_listview_data_property();
 
         }
 
@@ -355,7 +355,7 @@ namespace OrnamentWord
                 _target_subject = new Table_subject();
             }
 
-            set_listview_data2();
+            set_listview_data_property();
         }
         #region set_listview_data_all_search
         /// <summary>
@@ -376,7 +376,7 @@ namespace OrnamentWord
             {
                 _target_subject = new Table_subject();
             }
-            set_listview_data2();
+            set_listview_data_property();
         }
 
         /// <summary>
@@ -397,13 +397,13 @@ namespace OrnamentWord
             {
                 _target_subject = new Table_subject();
             }
-            set_listview_data2();
+            set_listview_data_property();
         }
         #endregion
         /// <summary>
         /// データの再表示
         /// </summary>
-        void set_listview_data2()
+        void set_listview_data_property()
         {
             //対象の表示
             subject_name.Text = _target_subject.name;

@@ -68,7 +68,7 @@ namespace OrnamentWord.Tests
             return t;
         }
 
-        // MainWindow.set_listview_data / set_listview_data2
+        // MainWindow.set_listview_data / set_listview_data_property
         public void OpenClass(Table_class c)
         {
             handle.get_Table_subject_List(c._id, _subjectCollection);

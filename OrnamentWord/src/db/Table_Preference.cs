@@ -7,7 +7,7 @@ namespace OrnamentWord.db
 {
     public class Table_Preference : DB_Table
     {
-        public static string sql01 = "select * from " + "preference" + ";";
+        public static string selectAll_sql = "select * from " + "preference" + ";";
 
         public long _id;
         public String name;

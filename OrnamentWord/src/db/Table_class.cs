@@ -15,7 +15,7 @@ namespace OrnamentWord.db
 
         public String note { get; set; }
 
-        public static String sql01 = "select * from t_class;";
+        public static String selectAll_sql = "select * from t_class;";
 
         public Table_class()
         {

@@ -56,7 +56,7 @@ namespace OrnamentWord.db
             name = "";
             value = "";
         }
-        public static string sql01 = "select * from t_property;";
+        public static string selectAll_sql = "select * from t_property;";
 
         public override void exec_initial_data()
         {

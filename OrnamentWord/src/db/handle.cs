@@ -175,7 +175,7 @@ namespace OrnamentWord.db
         public static void get_Table_class_List(ObservableCollection<Table_class> list)
         {
 
-            String sql = Table_class.sql01;
+            String sql = Table_class.selectAll_sql;
 
             list.Clear();
 
@@ -323,7 +323,7 @@ namespace OrnamentWord.db
         public static Dictionary<String, Table_Preference> get_Table_Preference_Dic()
         {
 
-            String sql = Table_Preference.sql01;
+            String sql = Table_Preference.selectAll_sql;
 
             Dictionary<String, Table_Preference> returndic = new Dictionary<String, Table_Preference>();
 
