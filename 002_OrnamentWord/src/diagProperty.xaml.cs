@@ -56,8 +56,7 @@ namespace OrnamentWord {
 
 			// A negative _id marks an entry not yet stored; the id returned by insert replaces it.
 			if (_target._id < 0) {
-				long id = db.handle.insert(_target._table_name, _target.make_insert_sql());
-				_target._id = id;
+				_target._id = db.handle.insert(_target._table_name, _target.make_insert_sql());
 				_parent_win._propertyCollection.Add(_target);
 			} else {
 				db.handle.exec_sql(_target.make_update_sql());

@@ -61,9 +61,7 @@ namespace OrnamentWord
             // parent's list.
             if (_target._id < 0)
             {
-                long id;
-                id            = handle.insert(_target._table_name, _target.make_insert_sql());
-                _target._id   = id;
+                _target._id = handle.insert(_target._table_name, _target.make_insert_sql());
                 _parent_win._propertyCollection.Add(_target);
             }
             else

@@ -30,9 +30,9 @@ namespace OrnamentWord.db
         public Table_Preference(SQLiteDataReader reader)
         {
             initialize();
-            _id = long.Parse((reader["_id"].ToString()));
-            name = (reader["name"].ToString());
-            value = (reader["value"].ToString());
+            _id = long.Parse(reader["_id"].ToString());
+            name = reader["name"].ToString();
+            value = reader["value"].ToString();
         }
 
         static string escape_sql(string s)

@@ -41,9 +41,9 @@ namespace OrnamentWord.db
         public Table_class(SQLiteDataReader reader)
         {
             initialize();
-            _id = long.Parse((reader["_id"].ToString()));
-            name = (reader["name"].ToString());
-            note = (reader["note"].ToString());
+            _id = long.Parse(reader["_id"].ToString());
+            name = reader["name"].ToString();
+            note = reader["note"].ToString();
         }
 
         static string escape_sql(string s)

@@ -32,13 +32,11 @@ namespace OrnamentWord.db
         public Table_property(SQLiteDataReader reader)
         {
             initialize();
-            _id = long.Parse((reader["_id"].ToString()));
-            subject_id = long.Parse((reader["subject_id"].ToString()));
-            name = (reader["name"].ToString());
-            string source = crypt_tool.DecryptString((reader["value"].ToString()), constants._password);
-            int suger_length = constants._crypt_suger.Length;
-            String cv = source.Substring(suger_length);
-            value = cv;
+            _id = long.Parse(reader["_id"].ToString());
+            subject_id = long.Parse(reader["subject_id"].ToString());
+            name = reader["name"].ToString();
+            string source = crypt_tool.DecryptString(reader["value"].ToString(), constants._password);
+            value = source.Substring(constants._crypt_suger.Length);
         }
 
 

@@ -32,10 +32,10 @@ namespace OrnamentWord.db
         public Table_subject(SQLiteDataReader reader)
         {
             initialize();
-            _id = long.Parse((reader["_id"].ToString()));
-            class_id = long.Parse((reader["class_id"].ToString()));
-            name = (reader["name"].ToString());
-            note = (reader["note"].ToString());
+            _id = long.Parse(reader["_id"].ToString());
+            class_id = long.Parse(reader["class_id"].ToString());
+            name = reader["name"].ToString();
+            note = reader["note"].ToString();
         }
 
 
